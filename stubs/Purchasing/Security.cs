@@ -14,9 +14,7 @@ namespace UnityEngine.Purchasing.Security
 
     public enum GooglePurchaseState
     {
-        Purchased,
-        Cancelled,
-        Refunded
+        Purchased
     }
 
     public interface IPurchaseReceipt

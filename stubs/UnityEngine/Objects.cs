@@ -354,12 +354,6 @@ namespace UnityEngine
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? m_LocalPosition : parentTransform.position + m_LocalPosition; }

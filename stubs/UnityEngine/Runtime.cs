@@ -24,10 +24,8 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
@@ -136,9 +134,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English,
-        French,
-        German,
-        Spanish
+        French
     }
 
     /// <summary>A phone build; the host may change platform, language and reachability.</summary>
@@ -202,15 +198,10 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
 
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
-
         public static void SetString(string key, string value) => Set(key, "s:" + value);
 
         public static int GetInt(string key, int defaultValue = 0) =>
             Get(key, "i:", out string s) ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Get(key, "f:", out string s) ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
 
         public static string GetString(string key, string defaultValue = "") =>
             Get(key, "s:", out string s) ? s : defaultValue;
