@@ -214,9 +214,9 @@ public class AdManager : MonoBehaviour
     public void SetSandbox(bool value)
     {
         this.sandbox = value;
+        ClearAds();
         MoPub.clearPlugins();
         loadAdUnits();
-        ClearAds();
     }
 
     private void ClearAds()
