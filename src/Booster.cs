@@ -29,6 +29,7 @@ public class Booster : MonoBehaviour
     private int totalDuration;
     private bool applied;
     private bool available;
+    private bool paused;
     private Coroutine countdown;
 
     private void Start()
@@ -98,13 +99,18 @@ public class Booster : MonoBehaviour
         {
             StopCoroutine(countdown);
             countdown = null;
+            paused = true;
         }
     }
 
+    /// <summary>
+    /// Only a countdown that the ad stopped gets the ad's time; a boost that the ad started has lost none.
+    /// </summary>
     public void AddSeconds(double seconds)
     {
-        if (isRunning)
+        if (isRunning && paused)
         {
+            paused = false;
             totalDuration += (int)Math.Round(seconds);
             StartCountdown();
         }
@@ -200,7 +206,10 @@ public class Booster : MonoBehaviour
 
     void StartCountdown()
     {
-        StopCountdown();
+        if (countdown != null)
+        {
+            StopCoroutine(countdown);
+        }
         countdown = StartCoroutine(Countdown());
     }
 
