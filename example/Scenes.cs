@@ -83,6 +83,7 @@ namespace Example
             Button upgradesTab, boostersTab;
             GameObject upgradesPanel = Ui("UpgradesPanel", canvas, 540, 180, 1080, 300);
             upgradeParent = Ui("UpgradeParent", upgradesPanel.transform, 540, 180, 1000, 300).transform;
+            Add<VerticalLayoutGroup>(upgradeParent.gameObject);
             boostersPanel = Ui("BoostersPanel", canvas, 540, 180, 1080, 300);
             Transform tabs = Ui("Tabs", canvas, 540, 350, 1080, 60).transform;
             upgradesTab = Button(tabs, "UpgradesTab", 270, 350, "Upgrades", null, null, null, 500, 60);
@@ -203,8 +204,8 @@ namespace Example
 
         static UpgradeUI UpgradeUIPrefab(AudioClip click)
         {
-            GameObject go = Ui("UpgradeUI", null, 0, 0, 1000, 80);
-            GameObject buy = Ui("Buy", go.transform, 350, 0, 250, 80);
+            GameObject go = Ui("UpgradeUI", null, 0, 0, 1000, 70);
+            GameObject buy = Ui("Buy", go.transform, 350, 0, 250, 70);
             Add<Image>(buy);
             Button button = Add<Button>(buy);
             ButtonEvents events = Add<ButtonEvents>(buy, ("rect", buy.transform), ("callbackSound", click));

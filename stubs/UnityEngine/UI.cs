@@ -165,6 +165,26 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// Stacks its active children from the top of its rect down, each as tall as its rect, centred
+    /// across; it lays them out again in every LateUpdate.
+    /// </summary>
+    public class VerticalLayoutGroup : MonoBehaviour
+    {
+        private void LateUpdate()
+        {
+            float top = ((RectTransform)transform).sizeDelta.y / 2;
+            foreach (Transform child in transform)
+            {
+                if (child.gameObject.activeSelf && child is RectTransform rect)
+                {
+                    child.m_LocalPosition = new Vector3(0, top - rect.sizeDelta.y / 2);
+                    top -= rect.sizeDelta.y;
+                }
+            }
+        }
+    }
+
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
