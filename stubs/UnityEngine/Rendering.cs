@@ -52,13 +52,11 @@ namespace UnityEngine
         [SerializeField] private float m_StartLifetime = 1f;
         [SerializeField] private Gradient m_ColorOverLifetime;
 
-        public bool isPlaying { get; private set; }
-
         public MainModule main => new MainModule(this);
 
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
 
-        public void Play() => isPlaying = true;
+        public void Play() { }
 
         public void Clear() { }
 
