@@ -237,7 +237,7 @@ namespace UnityEngine
         }
 
         static bool Serialized(FieldInfo field) =>
-            (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && (field.Attributes & FieldAttributes.NotSerialized) == 0 && !field.IsInitOnly;
+            (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsDefined(typeof(NonSerializedAttribute), false) && !field.IsInitOnly;
 
         /// <summary>
         /// Brings the lifecycle of the object and its children up to date with their active and
@@ -549,7 +549,7 @@ namespace UnityEngine
                 return Copyable(type.GetGenericArguments()[0]);
             }
             return type.IsPrimitive || type.IsEnum || type.IsValueType || type == typeof(string) || type == typeof(object)
-                || typeof(Object).IsAssignableFrom(type) || (type.Attributes & TypeAttributes.Serializable) != 0;
+                || typeof(Object).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object CopyValue(object value, Dictionary<object, object> map)
