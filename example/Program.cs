@@ -20,7 +20,15 @@ namespace Example
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
-                string output = Commands.Run(line);
+                string output;
+                try
+                {
+                    output = Commands.Run(line);
+                }
+                catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidCastException)
+                {
+                    output = "cannot do that: " + e.Message + Environment.NewLine + Commands.Help;
+                }
                 if (output.Length > 0)
                 {
                     Console.WriteLine(output);
