@@ -73,10 +73,7 @@ namespace Game.Tests
         public void SandboxToggleSwitchesToTestUnitsClearsLoadedAdsAndDestroysTheLiveBanner()
         {
             using var play = new Play();
-            foreach (char code in "0012223320")
-            {
-                play.Run("click Canvas/SecretDebug/Code" + code);
-            }
+            play.PressCode();
             play.Run("click Canvas/DebugMenu/Content/DebugValue_action(Clone)[7]/Button");
             play.Run("click Canvas/DebugMenu/Content/DebugValue_boolean(Clone)[0]/Toggle");
             Expect(1, "MoPub: loadRewardedVideoPluginsForAdUnits rewarded-test", "MoPub: loadInterstitialPluginsForAdUnits interstitial-test",

@@ -10,17 +10,12 @@ namespace Game.Tests
         const string Code = "0012223320";
         const string Sprites = "click Canvas/DebugMenu/Content/DebugValue_sprite(Clone)_Options/Item(Clone)";
 
-        static void Press(Play play, string buttons)
-        {
-            foreach (char c in buttons) play.Run("click Canvas/SecretDebug/Code" + c);
-        }
-
         static Play Open(string folder = null, string key = "", string value = "")
         {
             var play = new Play();
             if (key != "") PlayerPrefs.SetString(key, value);
             play.Launch();
-            Press(play, Code);
+            play.PressCode(Code);
             if (folder != null) Do(play, folder);
             return play;
         }
@@ -44,7 +39,7 @@ namespace Game.Tests
         public void OnlyTheSecretCodeOpensTheDebugMenuAndAWrongPressStartsOver(string buttons, bool opens)
         {
             using var play = new Play();
-            Press(play, buttons);
+            play.PressCode(buttons);
             Assert.Equal(opens, play.Screen.Contains("Label: Debug Menu"));
             Assert.Equal(opens, !play.Screen.Contains("SecretDebug"));
         }
@@ -209,10 +204,10 @@ namespace Game.Tests
             play.Run("click Canvas/UpgradesPanel/UpgradeParent/UpgradeUI(Clone)[1]/Buy");
             Do(play, "Time Warp 24h");
             Assert.Contains("Header: While you were away", play.Screen);
-            Press(play, Code);
+            play.PressCode(Code);
             Do(play, "Scene 1");
             Assert.Contains("SecretDebug/Code0", play.Screen);
-            Press(play, Code);
+            play.PressCode(Code);
             Do(play, "Reset Save");
             Assert.Contains("Canvas/Top/Score: 0", play.Screen);
         }

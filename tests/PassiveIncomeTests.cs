@@ -104,10 +104,7 @@ namespace Game.Tests
             PlayerData.SaveScore(10);
             play.Launch();
             play.Run("click Canvas/UpgradesPanel/UpgradeParent/UpgradeUI(Clone)[1]/Buy");
-            foreach (char code in "0012223320")
-            {
-                play.Run("click Canvas/SecretDebug/Code" + code);
-            }
+            play.PressCode();
             play.Run("click Canvas/DebugMenu/Content/DebugValue_action(Clone)[11]/Button");
             play.Run("frames 100");
             Assert.Equal("172K", Shown(Panel + "Reward"));

@@ -57,6 +57,15 @@ namespace Game.Tests
 
         public string Run(string command) => Commands.Run(command);
 
+        /// <summary>Presses the secret-code buttons in order; the code itself opens the debug menu.</summary>
+        public void PressCode(string buttons = "0012223320")
+        {
+            foreach (char button in buttons)
+            {
+                Run("click Canvas/SecretDebug/Code" + button);
+            }
+        }
+
         public string Screen => Run("screen");
 
         public static T Find<T>(string path) => Commands.Find(path).GetComponent<T>();
