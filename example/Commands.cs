@@ -231,30 +231,23 @@ namespace Example
 
         static string Flat(string text) => text.Replace(Environment.NewLine, " ").Replace("\n", " / ");
 
-        static bool Visible(GameObject go)
+        /// <summary>The canvas groups over the object, its own first.</summary>
+        static IEnumerable<CanvasGroup> Groups(Transform t)
         {
-            for (Transform t = go.transform; t != null; t = t.parent)
+            for (; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.alpha <= 0)
+                if (group != null)
                 {
-                    return false;
+                    yield return group;
                 }
             }
-            return true;
         }
 
-        static bool Usable(Selectable selectable)
-        {
-            for (Transform t = selectable.transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && (!group.interactable || group.alpha <= 0))
-                {
-                    return false;
-                }
-            }
-            return selectable.interactable && selectable.gameObject.activeInHierarchy;
-        }
+        static bool Visible(GameObject go) => Groups(go.transform).All(group => group.alpha > 0);
+
+        static bool Usable(Selectable selectable) =>
+            Visible(selectable.gameObject) && Groups(selectable.transform).All(group => group.interactable)
+            && selectable.interactable && selectable.gameObject.activeInHierarchy;
     }
 }
