@@ -46,10 +46,9 @@ namespace Game.Tests
         /// <summary>Starts again at the level with one block of life 1, and taps it.</summary>
         static void CompleteLevel(Play play, int level)
         {
-            PlayerData.SaveLevelSystemData(new LevelSystemData { CurrentLevel = level,
-                BlocksData = new BlocksData { Blocks = { new BlockData { SpawnPointIndex = 5, Life = 1, MaxLife = 1 } } } });
+            Play.SaveOneBlockLevel(level, 1);
             play.Launch();
-            play.Run("tap " + play.Screen.Split('\n').First(line => line.StartsWith("world")).Split(" at ")[1].Split(':')[0]);
+            play.Run(Play.TapOn(play.Screen.Split('\n').First(line => line.StartsWith("world"))));
             play.Run("frames 5");
             Assert.Equal((level + 2).ToString(), Play.Text("Canvas/Top/Level"));
         }

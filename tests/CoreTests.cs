@@ -19,16 +19,7 @@ public class CoreTests
         return play;
     }
 
-    /// <summary>A saved level of one block, at screen point 425 749.</summary>
-    static void Level(int level, double life) => PlayerData.SaveLevelSystemData(new LevelSystemData
-    {
-        CurrentLevel = level,
-        BlocksData = new BlocksData { Blocks = { new BlockData { SpawnPointIndex = 5, Life = life, MaxLife = life } } }
-    });
-
     static string[] Blocks(Play play) => play.Screen.Split('\n').Where(l => l.StartsWith("world  Blocks/Block(")).ToArray();
-
-    static string TapOn(string block) => "tap " + string.Join(' ', block.Split(' ', StringSplitOptions.RemoveEmptyEntries)[3..5]).TrimEnd(':');
 
     static string Up(string path) => Play.Text(Upgrades + path);
 
@@ -50,12 +41,12 @@ public class CoreTests
     {
         using var play = Saved(() => PlayerData.SaveRevenueMultiplier(3));
         string hint = Blocks(play).Single(l => l.EndsWith(": Tap here"));
-        play.Run(TapOn(hint));
+        play.Run(Play.TapOn(hint));
         Assert.Equal(("1", "3"), (Play.Find<TextMesh>(hint.Split(' ')[2]).text, Top(Temp)));
         Assert.NotNull(Commands.Find("HitParticles(Clone)"));
         play.Run("frames 20");
         Assert.Null(Commands.Find("HitParticles(Clone)"));
-        play.Run(TapOn(hint));
+        play.Run(Play.TapOn(hint));
         Assert.Equal(("6", 14), (Top(Temp), Blocks(play).Length));
         Assert.NotNull(Commands.Find("DeathParticles"));
         play.Run("frames 35");
@@ -115,14 +106,14 @@ public class CoreTests
     {
         using var play = new Play();
         string[] blocks = Blocks(play);
-        play.Run(TapOn(blocks[0]));
+        play.Run(Play.TapOn(blocks[0]));
         play.Run("frames 3");
         var bar = Play.Find<UnityEngine.UI.Image>("Canvas/Top/XPBar");
         Assert.Equal(1 / 30f, bar.fillAmount, 4);
         foreach (string block in blocks)
         {
-            play.Run(TapOn(block));
-            play.Run(TapOn(block));
+            play.Run(Play.TapOn(block));
+            play.Run(Play.TapOn(block));
         }
         Assert.Equal("2", Top("Level"));
         play.Run("frames 30");
@@ -137,7 +128,7 @@ public class CoreTests
             PlayerData.SaveScore(100);
             PlayerData.SaveBall("ball1", new BallSaveData { Position = new Vector3(-1.2f, -1), Direction = Vector3.up, UpgradeLevel = 1 });
         });
-        play.Run(TapOn(Blocks(play).Single(l => l.EndsWith(": Tap here"))));
+        play.Run(Play.TapOn(Blocks(play).Single(l => l.EndsWith(": Tap here"))));
         play.Run($"click {Upgrades}[0]/Buy");
         string Kept() => string.Join("\n", play.Screen.Split('\n').Where(l => l.Contains("/Top/") || l.Contains("UpgradeUI") || l.Contains("Block(")));
         string before = Kept();
@@ -157,7 +148,7 @@ public class CoreTests
             PlayerData.SaveTempScore(7);
             PlayerData.SaveTapLevel(3);
             PlayerData.SaveBall("ball2", new BallSaveData { Direction = Vector3.up, UpgradeLevel = 2 });
-            Level(4, 50);
+            Play.SaveOneBlockLevel(4, 50);
         });
         play.Run("click Canvas/Settings/Restart");
         Assert.Equal(("1", "0", "0", "Lv 1", "Locked"), (Top("Level"), Top("Score"), Top(Temp), Up("[0]/Level"), Up("[2]/Level")));
@@ -170,7 +161,7 @@ public class CoreTests
     [Fact]
     public void BigNumbersReadShortOnScoreTempScoreUpgradesBlocksAndReward()
     {
-        using var play = Saved(() => { PlayerData.SaveScore(1234567); PlayerData.SaveTempScore(4350); PlayerData.SaveTapLevel(20); Level(0, 20000); });
+        using var play = Saved(() => { PlayerData.SaveScore(1234567); PlayerData.SaveTempScore(4350); PlayerData.SaveTapLevel(20); Play.SaveOneBlockLevel(0, 20000); });
         string screen = play.Screen;
         Assert.All(new[] { "Score: 1.23M", "Amount: 4.35K", "[0]/Value: 3.32K", "[0]/Buy/Cost: 193K", "425 749: 20K" }, text => Assert.Contains(text, screen));
         play.Run("tap 425 749");
@@ -210,7 +201,7 @@ public class CoreTests
     [InlineData(0, 5, 2, "2", null)]
     public void ATapReachesSizeOver1Point9ScoresAtMostTheLifeLeftAndBreaksABlockBelowOne(int pixelsRight, int tapLevel, double life, string scored, string left)
     {
-        using var play = Saved(() => { PlayerData.SaveTapLevel(tapLevel); Level(0, life); });
+        using var play = Saved(() => { PlayerData.SaveTapLevel(tapLevel); Play.SaveOneBlockLevel(0, life); });
         play.Run($"tap {425 + pixelsRight} 749");
         Assert.Equal((scored, left), (Top(Temp), Blocks(play).SingleOrDefault()?.Split(": ")[1]));
     }
@@ -224,7 +215,7 @@ public class CoreTests
     [InlineData(10, null)]
     public void ReachingLevelIndex10_20_40_50Or100SendsTenjinAndGameAnalyticsEvents(int from, string reached)
     {
-        using var play = Saved(() => Level(from, 1));
+        using var play = Saved(() => Play.SaveOneBlockLevel(from, 1));
         play.Run("tap 425 749");
         string[] expected = reached == null ? []
             : [ $"Tenjin: SendEvent {reached}_level_achieved", $"GameAnalytics: NewDesignEvent Level achieved:{reached}_level_achieved"];

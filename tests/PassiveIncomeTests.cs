@@ -19,8 +19,8 @@ namespace Game.Tests
 
         static string Shown(string path) => Commands.Find(path)?.GetComponent<UnityEngine.UI.Text>().text;
 
-        static string FirstBlock(Play play) =>
-            play.Screen.Split('\n').First(line => line.StartsWith("world  Blocks/")).Split(" at ")[1].Split(':')[0];
+        static string TapFirstBlock(Play play) =>
+            Play.TapOn(play.Screen.Split('\n').First(line => line.StartsWith("world  Blocks/")));
 
         /// <summary>Ball1 unlocked at level 0 (power 1, so 2 a second), started again an hour after the last play.</summary>
         static Play BackAfterAnHourWithOneBall()
@@ -50,14 +50,14 @@ namespace Game.Tests
         {
             using var play = BackAfterAnHourWithOneBall();
             play.Run("frames 60");
-            play.Run("tap " + FirstBlock(play));
+            play.Run(TapFirstBlock(play));
             Assert.Null(GameObject.Find("HitParticles(Clone)"));
             play.Run("click " + Panel + "Buttons/Collect");
             Assert.Null(Commands.Find("Canvas/PassiveGenerationPanel"));
             Assert.Equal("+7.2K", Shown("Canvas/Top/Reward"));
             play.Run("frames 45");
             Assert.Equal("7.2K", Shown("Canvas/Top/Score"));
-            play.Run("tap " + FirstBlock(play));
+            play.Run(TapFirstBlock(play));
             Assert.NotNull(GameObject.Find("HitParticles(Clone)"));
         }
 

@@ -68,6 +68,16 @@ namespace Game.Tests
 
         public string Screen => Run("screen");
 
+        /// <summary>The tap command on the screen point of a world text line of the screen.</summary>
+        public static string TapOn(string worldLine) => "tap " + worldLine.Split(" at ")[1].Split(':')[0];
+
+        /// <summary>Saves a level of one block of that life, at screen point 425 749.</summary>
+        public static void SaveOneBlockLevel(int level, double life) => PlayerData.SaveLevelSystemData(new LevelSystemData
+        {
+            CurrentLevel = level,
+            BlocksData = new BlocksData { Blocks = { new BlockData { SpawnPointIndex = 5, Life = life, MaxLife = life } } }
+        });
+
         public static T Find<T>(string path) => Commands.Find(path).GetComponent<T>();
 
         public static string Text(string path) => Find<UnityEngine.UI.Text>(path).text;
