@@ -126,8 +126,9 @@ public class ScoreManager : MonoBehaviour
     /// </summary>
     private IEnumerator RewardAnim(float duration, double amount)
     {
-        // Example: amount 50 with multiplier 3 shows "+150" and pays out 150 over the duration.
-        double realAmount = amount * GetRevenueMultiplier();
+        // The amount comes already multiplied: AddReward applies the multiplier, and a temp score
+        // was multiplied when earned.
+        double realAmount = amount;
         GameUIManager.Instance.SetRewardText("+" + realAmount.ToShortString());
         
         yield return new WaitForSeconds(0.5f);
@@ -138,14 +139,13 @@ public class ScoreManager : MonoBehaviour
         
         while (seconds < duration)
         {
-            // Each frame pays its share of the duration, so per-frame sums approximate the total
-            // without hitting it exactly.
-            double rewardPerLoop = (Time.deltaTime / duration) * realAmount;
+            // Each frame pays its share of the duration, never more than what is left.
+            double rewardPerLoop = System.Math.Min((Time.deltaTime / duration) * realAmount, reward);
             reward -= rewardPerLoop;
             amountAdded += rewardPerLoop;
 
-            // In temp mode the amount goes straight into score, because IncrementScore would send
-            // it to tempScore and multiply it a second time.
+            // The amount goes straight into score, because IncrementScore would multiply it a
+            // second time (and send it to tempScore in temp mode).
             if (UseTempScore)
             {
                 score += rewardPerLoop;
@@ -153,7 +153,9 @@ public class ScoreManager : MonoBehaviour
             }
             else
             {
-                IncrementScore(rewardPerLoop);
+                totalScore += rewardPerLoop;
+                score += rewardPerLoop;
+                UpdateUI();
             }
             
             GameUIManager.Instance.SetRewardText("+" + reward.ToShortString());
@@ -167,8 +169,6 @@ public class ScoreManager : MonoBehaviour
 
         // Add the last bit of reward that might be lost through deconstructing
         double lastAmount = (realAmount - amountAdded);
-        // Frame steps can overshoot the duration, leaving this remainder negative; it is then
-        // skipped, not taken back.
         if (lastAmount > 0)
         {
             if (UseTempScore)
@@ -178,7 +178,9 @@ public class ScoreManager : MonoBehaviour
             }
             else
             {
-                IncrementScore(lastAmount);
+                totalScore += lastAmount;
+                score += lastAmount;
+                UpdateUI();
             }
         }
 
@@ -191,7 +193,8 @@ public class ScoreManager : MonoBehaviour
     /// </summary>
     public void AddReward(double amount)
     {
-        StartCoroutine(RewardAnim(1, amount));
+        // Example: amount 50 with multiplier 3 shows "+150" and pays out 150 over the duration.
+        StartCoroutine(RewardAnim(1, amount * GetRevenueMultiplier()));
     }
 
     public void RemoveScore(double value)

@@ -111,6 +111,33 @@ namespace Game.Tests
         }
 
         [Theory]
+        [InlineData("")]
+        [InlineData("NoTempScore")]
+        public void WithTheRevenueBoostCollectsPayExactlyTheTempScoreAndTheEarningsShown(string abTest)
+        {
+            using var play = new Play();
+            PlayerPrefs.SetString(MixpanelManager.ABTEST_KEY, abTest);
+            PlayerData.SaveBall("ball1", new BallSaveData { Position = new Vector3(50, 0), Direction = Vector3.right });
+            PlayerData.SaveTempScore(12);
+            play.Launch();
+            play.Run("click Canvas/Tabs/BoostersTab");
+            play.Run("click Canvas/BoostersPanel/RevenueBooster/Button");
+            play.Run("frames 100");
+            play.Run("click Canvas/Top/XPBarCollect");
+            Assert.Equal("+12", Shown("Canvas/Top/Reward"));
+            play.Run("frames 60");
+            Assert.Equal(12, ScoreManager.Instance.GetScore(), 9);
+            play.Run("pause");
+            Away(100);
+            play.Run("resume");
+            play.Run("frames 100");
+            Assert.Equal("400", Shown(Panel + "Reward"));
+            play.Run("click " + Panel + "Buttons/Collect");
+            play.Run("frames 60");
+            Assert.Equal(412, ScoreManager.Instance.GetScore(), 9);
+        }
+
+        [Theory]
         [InlineData(3, 0, -1, null)]
         [InlineData(4, 0, -1, "8")]
         [InlineData(1000, 1, 0, "13K")]
