@@ -194,15 +194,15 @@ public class AdManager : MonoBehaviour
             MoPub.initializeRewardedVideo();
         }
         // On first launch the pacing clock starts now, so no interstitial shows in the first
-        // SecondsBetweenFS seconds. Later launches set it 30 seconds back, so one may show at once
-        // with the default gap.
+        // SecondsBetweenFS seconds. Later launches set it SecondsBetweenFS seconds back, so one may
+        // show at once with any gap.
         if (MixpanelManager.IsFirstTimeAppLaunched())
         {
             lastFSSeenTime = DateTime.Now;
         }
         else
         {
-            lastFSSeenTime = DateTime.Now.AddSeconds(-30);
+            lastFSSeenTime = DateTime.Now.AddSeconds(-SecondsBetweenFS);
         }
 
     }
@@ -272,21 +272,21 @@ public class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The loaded flags are cleared only for what existed at the time, so a later fetch may still
-    /// create the other format.
+    /// Drops what exists of either format and clears both load flags, so no later fetch creates
+    /// a banner or an interstitial.
     /// </summary>
     public void DeleteBannerAndFS()
     {
         if (bannerCreated)
         {
             DestroyBanner();
-            loadBanner = false;
         }
+        loadBanner = false;
         if (HasIntersitialReady())
         {
             DestroyInterstitial();
-            loadFS = false;
         }
+        loadFS = false;
     }
 
     public void ForceAdsLoad()

@@ -202,7 +202,7 @@ public class InAppManager : MonoBehaviour, IStoreListener
                 // only means something for Google Play receipts.
                 StoreReceipt storeReceipt = JsonUtility.FromJson<StoreReceipt>(product.receipt);
                 GooglePayload payload = JsonUtility.FromJson<GooglePayload>(storeReceipt.Payload);
-                TenjinManager.Instance.CompletedAndroidPurchase(product.definition.id, product.metadata.isoCurrencyCode, 1, (double)product.metadata.localizedPrice, product.transactionID, payload.signature);
+                TenjinManager.Instance.CompletedAndroidPurchase(product.definition.id, product.metadata.isoCurrencyCode, 1, (double)product.metadata.localizedPrice, payload.json, payload.signature);
             }
 
         }

@@ -103,6 +103,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoAdsDeliveredWhileNoInterstitialIsLoadedStopsBannersAndInterstitialsAndTenjinGetsThePurchaseData()
+        {
+            using var play = new Play();
+            PlayerPrefs.SetString(MixpanelManager.ABTEST_KEY, "FS_45s");
+            PlayerPrefs.SetInt(MixpanelManager.MIXPANEL_KEY, 1);
+            play.Launch();
+            ScoreManager.Instance.CollectTempScore();
+            Expect(1, ShowFS);
+            StoreStandIn.DeliverPurchase(InAppManager.kProductIDNoAds, """{"Store":"GooglePlay","Payload":"{\"json\":\"purchase-data\",\"signature\":\"sig\"}"}""");
+            var store = (IStoreController)typeof(InAppManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Play.Find<InAppManager>("InAppManager").ProcessNoAds(store.products.WithID(InAppManager.kProductIDNoAds));
+            Assert.EndsWith(" purchase-data sig", Host.Logs.Last(l => l.StartsWith("Tenjin: Transaction")));
+            int before = Host.Logs.Count;
+            play.Run("frames 200");
+            Ads.lastFSSeenTime = DateTime.Now.AddSeconds(-60);
+            play.Run(Collect);
+            Assert.DoesNotContain(Host.Logs.Skip(before), l => l == Banner || l == FS || l == ShowFS);
+        }
+
+        [Fact]
         public void StoredNoAdsUnlockFetchesOnlyTheRewardedVideoAtStart()
         {
             using var play = new Play();
