@@ -135,7 +135,7 @@ namespace Example
                 ("tempScoreText", tempScoreText), ("rewardText", rewardText), ("progressBar", xpBar),
                 ("bigGauge", bigGauge), ("collectButton", collect));
 
-            PassiveGenerationUI passiveUI = PassivePanel(canvas);
+            PassiveGenerationUI passiveUI = PassivePanel(canvas, click);
             Add<PassiveGeneration>(Go("PassiveGeneration"), ("UI", passiveUI));
 
             GameObject boosterGo = Go("BoosterManager");
@@ -252,15 +252,15 @@ namespace Example
             Add<BallTracker>(go);
         }
 
-        static PassiveGenerationUI PassivePanel(Transform canvas)
+        static PassiveGenerationUI PassivePanel(Transform canvas, AudioClip click)
         {
             GameObject panel = Ui("PassiveGenerationPanel", canvas, 540, 960, 900, 1400);
             Text header = Label(panel.transform, "Header", 540, 1300, "While you were away, you earned:", 800);
             Text reward = Label(panel.transform, "Reward", 540, 1100, "0", 800);
             GameObject buttons = Ui("Buttons", panel.transform, 540, 300, 900, 100);
             PassiveGenerationUI ui = Add<PassiveGenerationUI>(panel, ("rewardText", reward), ("headerText", header), ("buttons", buttons));
-            Button(buttons.transform, "Collect", 340, 300, "Collect", ui, "CollectClick", null, 300, 90);
-            Button(buttons.transform, "CollectX2", 740, 300, "Collect x2", ui, "DoubleCollectClick", null, 300, 90);
+            Add<ButtonClickSound>(Button(buttons.transform, "Collect", 340, 300, "Collect", ui, "CollectClick", null, 300, 90).gameObject, ("ClickSound", click));
+            Add<ButtonClickSound>(Button(buttons.transform, "CollectX2", 740, 300, "Collect x2", ui, "DoubleCollectClick", null, 300, 90).gameObject, ("ClickSound", click));
             return ui;
         }
 

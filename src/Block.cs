@@ -58,7 +58,7 @@ public class Block : MonoBehaviour
         _spriteRenderer = GetComponentInChildren<SpriteRenderer>();
 
         defaultSprite = _spriteRenderer.sprite;
-        defaultScale = transform.localScale.x;
+        scale = defaultScale = transform.localScale.x;
     }
 
     
@@ -136,8 +136,7 @@ public class Block : MonoBehaviour
     }
 
     /// <summary>
-    /// It stays 0 until SetScale runs, which only happens with a debug manager; the fever pulse
-    /// then has zero size.
+    /// The prefab's scale until SetScale gives the debug scale; the fever pulses around it.
     /// </summary>
     private float scale;
     public void SetScale(float scale)
@@ -158,9 +157,9 @@ public class Block : MonoBehaviour
     {
         feverSequence.Kill();
         DOTween.Kill(transform);
-        // DOTween.Kill(transform) also kills the fever tweens, and the block eases back to the
-        // prefab scale rather than a debug scale.
-        transform.DOScale(defaultScale, 1).SetEase(Ease.Linear);
+        // DOTween.Kill(transform) also kills the fever tweens, and the block eases back to its own
+        // scale.
+        transform.DOScale(scale, 1).SetEase(Ease.Linear);
     }
 
     public void UpdateColor()

@@ -214,9 +214,9 @@ public class BoosterManager : MonoBehaviour
         string timerText = string.Empty;
 
         int hours = seconds / 3600;
-        seconds -= hours * 3600;
         if (showHours)
         {
+            seconds -= hours * 3600;
             if (hours < 10) timerText += "0";
             timerText += hours + ":";
         }

@@ -22,14 +22,13 @@ public class ButtonClickSound : MonoBehaviour
         }
     }
 
-    private void OnEnable()
+    private void Awake()
     {
-        // Subscribes only while enabled, so a disabled button misses mute changes and keeps its
-        // old volume.
+        // Subscribes for the button's whole life, so a hidden button follows mute changes too.
         MuteButton.OnSoundChange += ToggleSound;
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         MuteButton.OnSoundChange -= ToggleSound;
     }

@@ -33,9 +33,8 @@ public class FlipperPaddleManager : MonoBehaviour
 
     private void Touch(Touch touch)
     {
-        // The side is chosen from Input.mousePosition rather than touch.position; left of world x
-        // 0 uses the left flipper.
-        if (Camera.main.ScreenToWorldPoint(Input.mousePosition).x < 0)
+        // Left of world x 0 uses the left flipper.
+        if (Camera.main.ScreenToWorldPoint(touch.position).x < 0)
         {
             StartFlip(touch, leftFlipper);
         }

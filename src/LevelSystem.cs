@@ -17,8 +17,7 @@ public class LevelSystem : MonoBehaviour {
 
     public static LevelSystem Instance;
     /// <summary>
-    /// Random.Range with ints excludes the upper bound, so when Min equals Max the call returns
-    /// Min.
+    /// A level gets between Min and Max blocks, both included.
     /// </summary>
     public static int MinBlocksCount = 15;
     public static int MaxBlocksCount = 15;
@@ -91,7 +90,7 @@ public class LevelSystem : MonoBehaviour {
     {
         levelIsLoading = true;
 
-        int blocksCount = UnityEngine.Random.Range(MinBlocksCount, MaxBlocksCount);
+        int blocksCount = UnityEngine.Random.Range(MinBlocksCount, MaxBlocksCount + 1);
         double blockLife = currentTotalLife / blocksCount;
 
         // Set to zero until UpdateInfos fires, so GetLevelPercent reports 0 while blocks are
@@ -109,7 +108,7 @@ public class LevelSystem : MonoBehaviour {
 
     public void CreateBlock()
     {
-        int blocksCount = UnityEngine.Random.Range(MinBlocksCount, MaxBlocksCount);
+        int blocksCount = UnityEngine.Random.Range(MinBlocksCount, MaxBlocksCount + 1);
 
         // The life uses a new random count, so this block's life matches one share of the level
         // total.
@@ -150,6 +149,7 @@ public class LevelSystem : MonoBehaviour {
             TenjinManager.Instance.Track100LevelAchieved();
             GAManager.Instance.TrackLevelAchieved(100);
         }
+        MixpanelManager.Instance.TrackLevelUp(currentLevel + 1, ScoreManager.Instance.GetScore(), ScoreManager.Instance.GetTotalScore());
 
         Invoke("NextLevel", 0.5f);
     }

@@ -155,9 +155,7 @@ public class TapManager : MonoBehaviour
         }
         else
         {
-            // Uses the mouse position instead of the touch position here, unlike the auto-touch
-            // path.
-            TouchWorld(Input.mousePosition);
+            TouchWorld(touch.position);
         }
     }
     void OnTouchEnd(Touch touch)

@@ -105,6 +105,10 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClockTextWithoutHoursKeepsTheMinutesPastAnHour() =>
+            Assert.Equal(("62:05", "60:00", "01:02:05"), (BoosterManager.FormatSeconds(3725, false), BoosterManager.FormatSeconds(3600, false), BoosterManager.FormatSeconds(3725, true)));
+
+        [Fact]
         public void BoostEndRemovesTheMultiplierAndShowsDescriptionAndBoost()
         {
             using var play = new Play();

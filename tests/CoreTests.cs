@@ -104,7 +104,7 @@ public class CoreTests
     [Fact]
     public void BreakingTheLastBlockRaisesTheLevelAndItsBlocksHaveMoreLifeWhileTheBarFollowsTheLifeLeft()
     {
-        using var play = new Play();
+        using var play = Saved(() => PlayerPrefs.SetInt("Mixpanel_IsTrackedEvent", 1));
         string[] blocks = Blocks(play);
         play.Run(Play.TapOn(blocks[0]));
         play.Run("frames 3");
@@ -116,6 +116,7 @@ public class CoreTests
             play.Run(Play.TapOn(block));
         }
         Assert.Equal("2", Top("Level"));
+        Assert.Contains("Mixpanel: Track Level up {\"Level\": 2, \"Score\": 0, \"Total score\": 30}", Host.Logs);
         play.Run("frames 30");
         Assert.Equal((15, 0f), (Blocks(play).Count(l => l.EndsWith(": 3")), bar.fillAmount));
     }

@@ -100,12 +100,17 @@ namespace Game.Tests
             Do(play, "Pong Mode", "Toggle");
             Do(play, "< Back");
             Do(play, "Level");
-            Do(play, "Maximum Block Count", "Slider", "5");
-            Do(play, "Minimum Block Count", "Slider", "4");
-            Do(play, "Regenerate Level");
-            play.Run("frames 30");
-            Assert.Equal(4, Blocks.Length);
-            Assert.All(Blocks, block => Assert.True(block.transform.position.y >= 0));
+            Do(play, "Maximum Block Count", "Slider", "4");
+            Do(play, "Minimum Block Count", "Slider", "3");
+            var counts = new System.Collections.Generic.SortedSet<int>();
+            for (int i = 0; i < 6; i++)
+            {
+                Do(play, "Regenerate Level");
+                play.Run("frames 30");
+                counts.Add(Blocks.Length);
+                Assert.All(Blocks, block => Assert.True(block.transform.position.y >= 0));
+            }
+            Assert.Equal(new[] { 3, 4 }, counts);
         }
 
         [Fact]
@@ -140,6 +145,10 @@ namespace Game.Tests
             Do(play, "Show text", "Toggle");
             Do(play, "Flipper Mode", "Toggle");
             Do(play, "Scale", "Slider", "1.2");
+            TapManager.Instance.AddTapMultiplier(2);
+            play.Run("frames 20");
+            TapManager.Instance.RemoveTapMultiplier(2);
+            play.Run("frames 40");
             Do(play, "Use custom color", "Toggle");
             Do(play, "Custom color", "Field", "0000FF");
             Assert.DoesNotContain("world  Blocks", play.Screen);
