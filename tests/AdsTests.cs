@@ -14,6 +14,8 @@ namespace Game.Tests
 
         static AdManager Ads => Play.Find<AdManager>("AdManager");
 
+        static readonly FieldInfo StoreController = typeof(InAppManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static);
+
         /// <summary>Each line was logged exactly that many times.</summary>
         static void Expect(int times, params string[] lines) => Assert.All(lines, line => Assert.Equal(times, Host.Logs.Count(l => l == line)));
 
@@ -112,7 +114,7 @@ namespace Game.Tests
             ScoreManager.Instance.CollectTempScore();
             Expect(1, ShowFS);
             StoreStandIn.DeliverPurchase(InAppManager.kProductIDNoAds, """{"Store":"GooglePlay","Payload":"{\"json\":\"purchase-data\",\"signature\":\"sig\"}"}""");
-            var store = (IStoreController)typeof(InAppManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var store = (IStoreController)StoreController.GetValue(null);
             Play.Find<InAppManager>("InAppManager").ProcessNoAds(store.products.WithID(InAppManager.kProductIDNoAds));
             Assert.EndsWith(" purchase-data sig", Host.Logs.Last(l => l.StartsWith("Tenjin: Transaction")));
             int before = Host.Logs.Count;
@@ -144,7 +146,7 @@ namespace Game.Tests
             Application.platform = RuntimePlatform.IPhonePlayer;
             play.Run("click Canvas/Settings/Restore");
             Expect(1, "Purchasing: RestoreTransactions", "Mixpanel: Track Restore purchases");
-            typeof(InAppManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            StoreController.SetValue(null, null);
             play.Run("click Canvas/Settings/Restore");
             Expect(1, "RestorePurchases FAIL. Not initialized.");
         }
