@@ -11,7 +11,7 @@ namespace Game.Tests
         const string Panel = "Canvas/PassiveGenerationPanel/";
 
         /// <summary>The save keeps whole seconds: set early in a second, so a resume at once adds under one.</summary>
-        static void Away(double seconds)
+        internal static void Away(double seconds)
         {
             while (DateTime.Now.Millisecond > 800) { }
             PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString());

@@ -17,7 +17,7 @@ namespace Game.Tests
             using var play = new Play();
             PlayerPrefs.SetInt("Mixpanel_IsTracked", 1);
             PlayerData.SaveBall("ball1", new BallSaveData());
-            PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddHours(-1).ToString());
+            PassiveIncomeTests.Away(3600);
             play.Launch();
             Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.GetComponent<ButtonEvents>() != null);
             play.Run("frames 60");
@@ -26,7 +26,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 0f }, Volumes());
             Assert.Contains("Mixpanel: people.Set Mute true", Host.Logs);
             play.Run("pause");
-            PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddHours(-1).ToString());
+            PassiveIncomeTests.Away(3600);
             play.Run("resume");
             play.Run("frames 60");
             Assert.Equal(new[] { 0f }, Volumes());
