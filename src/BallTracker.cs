@@ -71,13 +71,15 @@ public class BallTracker : MonoBehaviour {
 		if (HasLastHit())
 		{
 			// The ball counts as stuck when a hit lands within 0.2 of the last hit on either axis;
-			// after HitsBeforeReset such hits (2 by default) it is sent in a random direction.
+			// after HitsBeforeReset such hits (2 by default) it is sent in a random direction and the
+			// count starts again.
 			if (Mathf.Abs(newHitPoint.y - _lastHitPoint.y) < 0.2f || Mathf.Abs(newHitPoint.x - _lastHitPoint.x) < 0.2f)
 			{
 				_hitCount++;
 				if (_hitCount >= HitsBeforeReset)
 				{
 					Unstuck();
+					_hitCount = 0;
 				}
 			}
 			else

@@ -347,7 +347,9 @@ public class Block : MonoBehaviour
         }
 
         // Below 1 and not at or below 0, since ToShortString could show fractional life as "0".
-        if (_life < 1)
+        // A hit that finds the block already emptied (a second ball in the same step) takes
+        // nothing, and the block is not destroyed again.
+        if (_life < 1 && amount > 0)
         {
             DestroyBlock(touched);
         }

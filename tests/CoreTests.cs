@@ -102,6 +102,44 @@ public class CoreTests
     }
 
     [Fact]
+    public void ABallHittingOneSpotAgainAndAgainIsFreedEverySecondHit()
+    {
+        using var play = Saved(() => PlayerData.SaveBall("ball1", new BallSaveData { Position = new Vector3(0, -1), Direction = Vector3.up }));
+        Rigidbody2D ball = Ball("Ball1");
+        bool Freed()
+        {
+            ball.transform.position = new Vector3(-2.3f, -1);
+            ball.velocity = new Vector2(-3, 0);
+            play.Run("frames 2");
+            return ball.velocity.normalized.x < 0.999f;
+        }
+        bool[] freed = Enumerable.Range(0, 5).Select(_ => Freed()).ToArray();
+        int first = Array.IndexOf(freed, true);
+        Assert.Equal([false, true], freed[(first + 1)..(first + 3)]);
+    }
+
+    [Fact]
+    public void TwoBallsBreakingABlockInTheSameStepDestroyItOnce()
+    {
+        using var play = Saved(() =>
+        {
+            Play.SaveOneBlockLevel(0, 1);
+            PlayerData.SaveBall("ball1", new BallSaveData { Position = new Vector3(-2, -1), Direction = -Vector3.up });
+            PlayerData.SaveBall("ball2", new BallSaveData { Position = new Vector3(2, -1), Direction = -Vector3.up });
+        });
+        Block block = UnityEngine.Object.FindObjectOfType<Block>();
+        int destroyed = 0;
+        block.OnBlockDestroyed += (_, _) => destroyed++;
+        foreach (var (name, side) in new[] { ("Ball1", -1), ("Ball2", 1) })
+        {
+            Ball(name).transform.position = block.transform.position + new Vector3(side * 0.53f, 0);
+            Ball(name).velocity = new Vector2(-side * 3, 0);
+        }
+        play.Run("frames 1");
+        Assert.Equal(1, destroyed);
+    }
+
+    [Fact]
     public void BreakingTheLastBlockRaisesTheLevelAndItsBlocksHaveMoreLifeWhileTheBarFollowsTheLifeLeft()
     {
         using var play = Saved(() => PlayerPrefs.SetInt("Mixpanel_IsTrackedEvent", 1));
