@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,12 +63,12 @@ public class NotationManager : MonoBehaviour {
             if (!PlayerPrefs.HasKey(k_NotationTimer))
             {
                 notationTimer = DateTime.Now;
-                // Stored as text in the local culture and read back with DateTime.Parse, so a
-                // change of culture between runs can make parsing fail.
-                PlayerPrefs.SetString(k_NotationTimer, notationTimer.ToString());
+                // Stored and read back in the invariant culture, so a change of the device's culture
+                // between runs still reads it.
+                PlayerPrefs.SetString(k_NotationTimer, notationTimer.ToString(CultureInfo.InvariantCulture));
             }
             else
-                notationTimer = DateTime.Parse(PlayerPrefs.GetString(k_NotationTimer));
+                notationTimer = DateTime.Parse(PlayerPrefs.GetString(k_NotationTimer), CultureInfo.InvariantCulture);
 
             // If the day already passed on an earlier run, the menu waits 5 seconds after launch.
             if (HasTimerExpired())
@@ -158,6 +159,8 @@ public class NotationManager : MonoBehaviour {
         // Index is zero-based, so the rating runs from 1 to the number of stars.
         selectedNote = index + 1;
 
+        // A later tap within the second replaces the pending click, so the rating is acted on once.
+        CancelInvoke("ButtonClick");
         if (selectedNote >= 1)
             Invoke("ButtonClick", 1f);
     }

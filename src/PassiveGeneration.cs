@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -211,17 +212,17 @@ public class PassiveGeneration : MonoBehaviour
 
     public void SetLastTimeAsNow()
     {
-        PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString());
+        PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString(CultureInfo.InvariantCulture));
     }
 
     public static void SetLastTimeAsNowPlusSeconds(float seconds)
     {
-        PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.AddSeconds(seconds).ToString());
+        PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.AddSeconds(seconds).ToString(CultureInfo.InvariantCulture));
     }
 
     private static DateTime GetLastTime()
     {
-        return DateTime.Parse(PlayerPrefs.GetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString()));
+        return DateTime.Parse(PlayerPrefs.GetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
     }
     #endregion Save Time
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -14,7 +15,7 @@ namespace Game.Tests
         internal static void Away(double seconds)
         {
             while (DateTime.Now.Millisecond > 800) { }
-            PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString());
+            PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString(CultureInfo.InvariantCulture));
         }
 
         static string Shown(string path) => Commands.Find(path)?.GetComponent<UnityEngine.UI.Text>().text;

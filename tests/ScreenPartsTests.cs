@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,7 +54,7 @@ namespace Game.Tests
         {
             using var play = new Play();
             Assert.DoesNotContain("RatingPanel", play.Screen);
-            PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddSeconds(1 - 86400).ToString());
+            PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddSeconds(1 - 86400).ToString(CultureInfo.InvariantCulture));
             play.Launch();
             Assert.DoesNotContain("RatingPanel", play.Screen);
             play.Run("wait 2.5");
@@ -68,7 +69,7 @@ namespace Game.Tests
         public void RatingPanelOfAnEarlierDayWaitsFiveSecondsAfterStart()
         {
             using var play = new Play();
-            PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddDays(-2).ToString());
+            PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddDays(-2).ToString(CultureInfo.InvariantCulture));
             play.Launch();
             play.Run("frames 120");
             Assert.DoesNotContain("RatingPanel", play.Screen);
@@ -84,7 +85,7 @@ namespace Game.Tests
         public void StarsFillAndGoodRatingsOpenTheStoreWhileLowOnesShowTheNotice(int stars, bool good)
         {
             using var play = new Play();
-            PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddDays(-2).ToString());
+            PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddDays(-2).ToString(CultureInfo.InvariantCulture));
             play.Launch();
             play.Run("frames 160");
             play.Run("click Canvas/RatingPanel/Stars/Star" + stars);
