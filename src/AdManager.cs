@@ -259,6 +259,8 @@ public class AdManager : MonoBehaviour
 
     private void SetMediationSettings()
     {
+        // Called again on each reload of the ad units, so the earlier entries go first.
+        mediationSettings.Clear();
         MoPubMediationSetting chartboostSetting = new MoPubMediationSetting("Chartboost");
         chartboostSetting.Add("customId", "the-user-id");
         MoPubMediationSetting vungleSetting = new MoPubMediationSetting("Vungle");

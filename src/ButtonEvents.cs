@@ -19,13 +19,16 @@ public class ButtonEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     void Start()
     {
         _audioSource = gameObject.AddComponent<AudioSource>();
-        // Never unsubscribed, so the event keeps a reference to this component after it is
-        // destroyed.
         MuteButton.OnSoundChange += ToggleSound;
         if (MuteButton.IsMuted())
         {
             _audioSource.volume = 0;
         }
+    }
+
+    private void OnDestroy()
+    {
+        MuteButton.OnSoundChange -= ToggleSound;
     }
 
     void IPointerDownHandler.OnPointerDown(PointerEventData eventData)

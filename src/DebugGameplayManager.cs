@@ -26,7 +26,7 @@ public class DebugGameplayManager
         if (Paddle.Instance)
             Paddle.Instance.gameObject.SetActive(pongMode);
 
-        BlockSpawner.BlockSpawnMinY = (pongMode) ? 0f : -10f;
+        BlockSpawner.BlockSpawnMinY = (pongMode || flipperMode) ? 0f : -10f;
     }
 
     public bool GetFlipperMode()
@@ -41,6 +41,6 @@ public class DebugGameplayManager
         if (FlipperPaddleManager.Instance)
             FlipperPaddleManager.Instance.gameObject.SetActive(flipperMode);
 
-        BlockSpawner.BlockSpawnMinY = (flipperMode) ? 0f : -10f;
+        BlockSpawner.BlockSpawnMinY = (pongMode || flipperMode) ? 0f : -10f;
     }
 }

@@ -113,10 +113,10 @@ public class DebugMenu : MonoBehaviour {
 		string parent = GetParentPath(path);
 		string name = GetPathName(path);
 		
-		// A missing parent is created bare here, without its own entry in the grandparent, so
-		// "a/b" registered before "a" leaves "a" unreachable from the root.
+		// A missing parent is created as a folder too, so "a/b" registered before "a" still gets
+		// its button in "a", and "a" its own in the root.
 		if(!menuValues.ContainsKey(parent)) {
-			menuValues.Add(parent, new List<DebugValue>());
+			CreateSubMenu(parent);
 		}
 
 		menuValues[parent].Add(new DebugValueAction(name, string.Empty, () => OpenMenu(path)));

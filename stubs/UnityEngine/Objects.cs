@@ -328,6 +328,12 @@ namespace UnityEngine
         {
             Host.invokes.Add((this, methodName, Time.time + time));
         }
+
+        /// <summary>Drops this behaviour's pending calls of the method of that name.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Host.invokes.RemoveAll(call => call.owner == this && call.method == methodName);
+        }
     }
 
     public class WaitForSeconds
