@@ -259,7 +259,7 @@ public class AdManager : MonoBehaviour
 
     private void SetMediationSettings()
     {
-        // Called again on each reload of the ad units, so the earlier entries go first.
+        // Called again on each reload of the ad units, so the earlier entries are dropped first.
         mediationSettings.Clear();
         MoPubMediationSetting chartboostSetting = new MoPubMediationSetting("Chartboost");
         chartboostSetting.Add("customId", "the-user-id");
