@@ -71,9 +71,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     public float GetSecondsElapsedSinceLastFS()
     {
-        var span = DateTime.Now - lastFSSeenTime; 
-        float secondsElapsed = (float)span.TotalSeconds;
-        return secondsElapsed; 
+        return (float)(DateTime.Now - lastFSSeenTime).TotalSeconds;
     }
     /// <summary>
     /// The callback runs once when the next reward is granted and is then cleared, so it must be

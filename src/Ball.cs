@@ -310,7 +310,7 @@ public class Ball : MonoBehaviour
     {
         LoadSave(new BallSaveData()
         {
-            Direction = (Vector3)Random.insideUnitCircle,
+            Direction = Random.insideUnitCircle,
             UpgradeLevel = 1,
             Position = Vector3.zero
         });

@@ -388,7 +388,7 @@ public class Block : MonoBehaviour
             {
                 var ballTracker = ball.GetComponent<BallTracker>();
 
-                Vector2 direction = (Vector2) (ball.transform.position - transform.position);
+                Vector2 direction = ball.transform.position - transform.position;
                 ballTracker.SetVelocity(direction, 1);
             }
 		}

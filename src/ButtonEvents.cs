@@ -69,8 +69,7 @@ public class ButtonEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         // Corners go bottom-left, top-left, top-right, bottom-right, so 3 minus 0 gives width and
         // 2 minus 3 gives height.
         float height = corners[2].y - corners[3].y;
-        Rect bounds = new Rect(xMin, yMin, width, height);
-        return bounds;
+        return new Rect(xMin, yMin, width, height);
     }
     
     private bool IsInBounds(Vector2 point)

@@ -232,14 +232,12 @@ public class LevelSystem : MonoBehaviour {
 
     LevelSystemData GetLevelSystemData()
     {
-        LevelSystemData levelSystemData = new LevelSystemData()
+        return new LevelSystemData()
         {
             BlocksData = this.blockSpawner.GetBlocksData(),
             LevelIsLoading = levelIsLoading,
             CurrentLevel = currentLevel
         };
-
-        return levelSystemData;
     }
 
     IEnumerator UpdateUICoroutine()

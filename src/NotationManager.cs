@@ -90,9 +90,7 @@ public class NotationManager : MonoBehaviour {
 
     double GetSecondsElapsed()
     {
-        DateTime currentTime = DateTime.Now;
-        TimeSpan diff = currentTime - notationTimer;
-        return diff.TotalSeconds;
+        return (DateTime.Now - notationTimer).TotalSeconds;
     }
 
     bool HasTimerExpired()

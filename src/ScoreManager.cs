@@ -128,19 +128,18 @@ public class ScoreManager : MonoBehaviour
     {
         // The amount comes already multiplied: AddReward applies the multiplier, and a temp score
         // was multiplied when earned.
-        double realAmount = amount;
-        GameUIManager.Instance.SetRewardText("+" + realAmount.ToShortString());
+        GameUIManager.Instance.SetRewardText("+" + amount.ToShortString());
         
         yield return new WaitForSeconds(0.5f);
         
         float seconds = 0;
-        double reward = realAmount;
+        double reward = amount;
         double amountAdded = 0;
         
         while (seconds < duration)
         {
             // Each frame pays its share of the duration, never more than what is left.
-            double rewardPerLoop = System.Math.Min((Time.deltaTime / duration) * realAmount, reward);
+            double rewardPerLoop = System.Math.Min((Time.deltaTime / duration) * amount, reward);
             reward -= rewardPerLoop;
             amountAdded += rewardPerLoop;
 
@@ -168,7 +167,7 @@ public class ScoreManager : MonoBehaviour
         GameUIManager.Instance.SetRewardText(string.Empty);
 
         // Add the last bit of reward that might be lost through deconstructing
-        double lastAmount = (realAmount - amountAdded);
+        double lastAmount = (amount - amountAdded);
         if (lastAmount > 0)
         {
             if (UseTempScore)
