@@ -493,7 +493,7 @@ public class AdManager : MonoBehaviour
     /// Only this event grants the reward. Closing the video without it leaves the callback set for
     /// the next video.
     /// </summary>
-    public void onRewardedVideoReceivedRewardEvent(MoPubManager.RewardedVideoData adUnitId)
+    public void onRewardedVideoReceivedRewardEvent(MoPubManager.RewardedVideoData rewardedVideoData)
     {
         if (currentRewardedCallback != null)
         {

@@ -9,9 +9,9 @@ public class DebugGameplayManager
 
     public void RegenerateLevel()
     {
-        var configs = GameObject.FindObjectOfType<LevelSystem>();
-        if (configs)
-            configs.RegenerateLevel();
+        var levelSystem = GameObject.FindObjectOfType<LevelSystem>();
+        if (levelSystem)
+            levelSystem.RegenerateLevel();
     }
 
     public bool GetPongMode()

@@ -14,7 +14,7 @@ public class FlipperPaddleManager : MonoBehaviour
 
     private void Awake()
     {
-        // Starts hidden; the flipper mode presumably activates it through Instance.
+        // Starts hidden; the debug menu's flipper mode activates it through Instance.
         Instance = this;
         gameObject.SetActive(false);
     }
